@@ -1,0 +1,16 @@
+// Plays the host's part: loads the plug-in as the loader does, then drives a menu button as the game does.
+using System.Reflection;
+using BepInEx;
+using BepInEx.Unity.IL2CPP;
+using CellMenu;
+
+Type pluginType = Assembly.Load("ClickFix").GetTypes().Single(t => t.GetCustomAttribute<BepInPlugin>() != null);
+var plugin = (BasePlugin)Activator.CreateInstance(pluginType)!;
+plugin.Load();
+
+var button = new CM_TimedButton { m_clickType = eTimedButtonClickType.MediumHold, m_holdButtonDuration = 1.5F };
+button.SetupCMItem();
+Console.WriteLine($"button after setup: {button.m_clickType}, hold {button.m_holdButtonDuration}");
+button.OnBtnPress(null!);
+
+Console.WriteLine($"unloaded: {plugin.Unload()}");
