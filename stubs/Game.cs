@@ -36,13 +36,22 @@ namespace CellMenu
 
 public class PUI_SkipText : Il2CppObjectBase
 {
+    // One frame at 60 fps stands in for the game's frame time.
+    private const float FrameSeconds = 1F / 60F;
+
+    public float m_skipHoldDuration;
+    private float _timer;
+
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void Setup(UnityEngine.Transform parent)
-    {
-    }
+    public void Setup(UnityEngine.Transform parent) => _timer = 0F;
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void UpdateSkipTimer(Il2CppSystem.Action onSkip)
     {
+        _timer += FrameSeconds;
+        if (_timer >= m_skipHoldDuration)
+        {
+            onSkip.Invoke();
+        }
     }
 }

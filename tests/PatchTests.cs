@@ -39,4 +39,21 @@ public sealed class PatchTests : IDisposable
         button.SetupCMItem();
         Assert.Equal((eTimedButtonClickType.MediumHold, 1.5F), (button.m_clickType, button.m_holdButtonDuration));
     }
+
+    [Fact]
+    public void SkipTextRunsCallbackOncePerSetup()
+    {
+        var skipText = new PUI_SkipText { m_skipHoldDuration = 2F };
+        int runs = 0;
+        var onSkip = new Il2CppSystem.Action(() => runs++);
+        for (int frame = 0; frame < 5; frame++)
+        {
+            skipText.UpdateSkipTimer(onSkip);
+        }
+
+        Assert.Equal((1, 0.001F), (runs, skipText.m_skipHoldDuration));
+        skipText.Setup(null!);
+        skipText.UpdateSkipTimer(onSkip);
+        Assert.Equal(2, runs);
+    }
 }

@@ -17,6 +17,17 @@ public sealed class RuleTests
         Assert.False(ClickPolicy.HasSupportedMenuClickModes(0, 2, 1, 3));
 
     [Fact]
+    public void SkipHoldIsCappedAtOneMillisecond()
+    {
+        Assert.Equal(0.001F, ClickPolicy.ApplySkipHoldDuration(2F));
+        Assert.Equal(0.0005F, ClickPolicy.ApplySkipHoldDuration(0.0005F));
+        foreach (float bad in new[] { float.NaN, float.PositiveInfinity, 0F, -1F })
+        {
+            Assert.Equal(0.001F, ClickPolicy.ApplySkipHoldDuration(bad));
+        }
+    }
+
+    [Fact]
     public void SkipOnceGateRunsEachPointerOnce()
     {
         var gate = new SkipOnceGate();

@@ -20,6 +20,33 @@ internal static class SkipTextPatch
     private static readonly Dictionary<nint, CallbackCache> Callbacks = new();
     private static readonly SkipOnceGate Gate = new();
 
+    // Caps the hold before the game's timer reads it, and routes the callback through the
+    // one-shot gate.
+    [HarmonyPrefix]
+    private static void Prefix(PUI_SkipText __instance, ref Il2CppSystem.Action __0)
+    {
+        if (__instance == null || __0 == null)
+        {
+            return;
+        }
+
+        __instance.m_skipHoldDuration = ClickPolicy.ApplySkipHoldDuration(__instance.m_skipHoldDuration);
+        nint instancePointer = __instance.Pointer;
+        Il2CppSystem.Action source = __0;
+        lock (Sync)
+        {
+            // The game passes the same callback every frame; reuse its wrapper until it changes.
+            if (!Callbacks.TryGetValue(instancePointer, out CallbackCache? cache) || cache.SourcePointer != source.Pointer)
+            {
+                Action wrapped = () => Gate.TryInvoke(instancePointer, source.Invoke);
+                cache = new CallbackCache(source.Pointer, wrapped);
+                Callbacks[instancePointer] = cache;
+            }
+
+            __0 = cache.Wrapped;
+        }
+    }
+
     internal static void Reset(PUI_SkipText? instance)
     {
         if (instance == null)
