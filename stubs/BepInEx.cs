@@ -8,16 +8,10 @@ namespace BepInEx
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class BepInPlugin : Attribute
     {
-        public BepInPlugin(string guid, string name, string version)
-        {
-            Guid = guid;
-            Name = name;
-            Version = version;
-        }
+        // The loader reads the name for the plug-in's log; guid and version are not used here.
+        public BepInPlugin(string guid, string name, string version) => Name = name;
 
-        public string Guid { get; }
         public string Name { get; }
-        public string Version { get; }
     }
 }
 
