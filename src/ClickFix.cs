@@ -152,7 +152,7 @@ internal enum ClickTarget
     Other
 }
 
-[BepInPlugin("SelroTra.ClickFix", "ClickFix", "1.0.3")]
+[BepInPlugin(PluginInfo.Guid, PluginInfo.Name, PluginInfo.Version)]
 internal sealed class EntryPoint : BasePlugin
 {
     private Harmony? _harmony;
