@@ -1,5 +1,6 @@
 using BepInEx;
 using BepInEx.Unity.IL2CPP;
+using CellMenu;
 using HarmonyLib;
 
 namespace ClickFix;
@@ -160,7 +161,8 @@ internal sealed class EntryPoint : BasePlugin
     public override void Load()
     {
         // Fail closed if a future game update changes the surface instead of writing unsafe values.
-        if (!ClickPolicy.HasSupportedMenuClickModes(0, 1, 2, 3))
+        if (!ClickPolicy.HasSupportedMenuClickModes((int)eTimedButtonClickType.Instant, (int)eTimedButtonClickType.ShortHold,
+            (int)eTimedButtonClickType.MediumHold, (int)eTimedButtonClickType.LongHold))
         {
             Log.LogError($"{PluginInfo.Name} {PluginInfo.Version} skipped patches: unexpected eTimedButtonClickType values in this GTFO build.");
             return;
